@@ -1,0 +1,7 @@
+namespace VelviNix
+{
+    public class QueryZfbMiniProgramShopIdResult : ApiResponse
+    {
+        public string ShopId { get; set; }
+    }
+}
