@@ -27,7 +27,7 @@ namespace VelviNix
 
 
             //可以替换 ConfigHelper.JHFTimeOut 这个配置节点
-            int timeout = ConfigHelper.JHFTimeOut * 1000;
+            int timeout = ConfigHelper.LORRATECTimeOut * 1000;
             try
             {
                 ServicePointManager.ServerCertificateValidationCallback = ValidateServerCertificate;
