@@ -82,11 +82,12 @@ namespace Stubs
         }
 
         /// <summary>
-        /// 测试专用：把待支付的订单标记为已支付
+        /// 测试专用：把待支付的订单标记为已支付，向订单的notify_url发送支付通知（发送失败忽略），返回通知的JSON
         /// </summary>
         /// <param name="out_trade_no">商户订单号</param>
-        public void Pay(string out_trade_no)
+        public string Pay(string out_trade_no)
         {
+            string json, notify_url;
             lock (_orders)
             {
                 Order order;
@@ -96,7 +97,25 @@ namespace Stubs
                 }
                 order.status = OrderStaus.PaySuccess;
                 order.pay_time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                var notice = Fields(order);
+                notice["sign"] = Sign(notice);
+                json = _json.Serialize(notice);
+                notify_url = order.notify_url;
             }
+            try
+            {
+                using (var client = new WebClient())
+                {
+                    client.Encoding = Encoding.UTF8;
+                    client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                    client.UploadString(notify_url, json);
+                }
+            }
+            catch (Exception)
+            {
+                //通知发送失败忽略
+            }
+            return json;
         }
 
         private void Listen()
