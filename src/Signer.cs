@@ -20,7 +20,7 @@ namespace VelviNix
         {
             var sortedDictionary = new SortedDictionary<string, string>(keyValues);
             //拼接选中的参数
-            string str = keyValues.Select(x => string.Format("{0}={1}", x.Key, x.Value)).JoinString("&");
+            string str = keyValues.Where(x => !string.IsNullOrEmpty(x.Value)).Select(x => string.Format("{0}={1}", x.Key, x.Value)).JoinString("&");
 
             //对拼接后的字符串做RSA私钥签名
             string signseet = Sign(str, privateKey);

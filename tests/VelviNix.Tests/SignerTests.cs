@@ -24,6 +24,14 @@ namespace VelviNix.Tests
         }
 
         [Fact]
+        public void Signer_RSASign_LeavesOutEmptyParameters()
+        {
+            var values = new SortedDictionary<string, string> { { "amount", "100" }, { "attach", "" }, { "merchant_code", "M10001" } };
+
+            Assert.True(RSAUtil.CheckSign(TestKeys.PublicKey, "amount=100&merchant_code=M10001", Signer.RSASign(values, TestKeys.PrivateKey)));
+        }
+
+        [Fact]
         public void Signer_CheckSign_AcceptsAesSha1Sign_ThrowsOnChangedValue()
         {
             // SHA-1("amount=100&out_trade_no=T1&status=1")，AES-CBC(TestAesKey123456, IV PAIDUIJFPAIDUIJF)，Base64：由 openssl 算出
