@@ -18,15 +18,14 @@ namespace VelviNix
         /// </summary>
         public static string RSASign(SortedDictionary<string, string> keyValues, string privateKey)
         {
-            var sortedDictionary = new SortedDictionary<string, string>(keyValues);
             //拼接选中的参数
             string str = keyValues.Where(x => !string.IsNullOrEmpty(x.Value)).Select(x => string.Format("{0}={1}", x.Key, x.Value)).JoinString("&");
 
             //对拼接后的字符串做RSA私钥签名
-            string signseet = Sign(str, privateKey);
+            string sign = Sign(str, privateKey);
 
             //结果Base64转码
-            return signseet;
+            return sign;
         }
 
         /// <summary>
@@ -48,13 +47,12 @@ namespace VelviNix
         /// <param name="thirdSign"></param>
         public static void CheckSign(SortedDictionary<string, string> keyValues, string key, string thirdSign)
         {
-            var sortedDictionary = new SortedDictionary<string, string>(keyValues);
             //拼接选中的参数
             string str = keyValues.Select(x => string.Format("{0}={1}", x.Key, x.Value)).JoinString("&");
 
             //对拼接后的应答字符串做SHA1摘要，再AES加密并Base64编码
-            string signseet = Convert.ToBase64String(AESEncrypt(Hash_SHA_1(str, true), key));
-            if (!thirdSign.Equals(signseet))
+            string sign = Convert.ToBase64String(AESEncrypt(Hash_SHA_1(str, true), key));
+            if (!thirdSign.Equals(sign))
             {
                 throw new Exception("返回签名验证失败！");
             }
@@ -81,10 +79,10 @@ namespace VelviNix
 
             cs.Write(toEncryptArray, 0, toEncryptArray.Length);
             cs.FlushFinalBlock();
-            byte[] retsult = ms.ToArray();
+            byte[] result = ms.ToArray();
             cs.Close();
             ms.Close();
-            return retsult;
+            return result;
         }
 
         /// <summary>
