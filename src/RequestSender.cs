@@ -65,7 +65,7 @@ namespace VelviNix
 
             return requestResult;
         }
-        public bool CheckSign2(Dictionary<string, Object> obj, string aesKey)
+        public bool TryCheckSign(Dictionary<string, Object> obj, string aesKey)
         { 
             try
             {
@@ -141,10 +141,10 @@ namespace VelviNix
 
         private static SortedDictionary<string, string> BuildParam(string privateKey, ApiParam param)
         {
-            var keyValies = param.ToSortedDictionaryForSign();
-            var sign = Signer.RSASign(keyValies, privateKey);
-            keyValies.Add("sign", sign);
-            return keyValies;
+            var keyValues = param.ToSortedDictionaryForSign();
+            var sign = Signer.RSASign(keyValues, privateKey);
+            keyValues.Add("sign", sign);
+            return keyValues;
         }
 
         private void RemoveKeys(SortedDictionary<string, string> source, params string[] keys)

@@ -132,7 +132,7 @@ namespace VelviNix
         /// <returns></returns>
         public bool CheckSign(Dictionary<string, object> obj)
         {
-            return _requester.CheckSign2(obj, _aesKey);
+            return _requester.TryCheckSign(obj, _aesKey);
         }
         #endregion
 
@@ -411,8 +411,8 @@ namespace VelviNix
         /// <returns></returns>
         public SyncOrderStatusResult SyncOrderStatus(string body)
         {
-            var ok_status_cde = new List<HttpStatusCode> { HttpStatusCode.NoContent };
-            return  _requester.SendNoSign<SyncOrderStatusResult>(ApiUrl.SyncOrderStatus, _privateKey, _aesKey, body, ok_status_cde);
+            var okStatusCodes = new List<HttpStatusCode> { HttpStatusCode.NoContent };
+            return  _requester.SendNoSign<SyncOrderStatusResult>(ApiUrl.SyncOrderStatus, _privateKey, _aesKey, body, okStatusCodes);
         }
 
         /// <summary>
@@ -426,8 +426,8 @@ namespace VelviNix
             {
                 Log("GetCallBack error:" + jsonData);
             }
-            var serizlizer = new JavaScriptSerializer();
-            return serizlizer.Deserialize<CallBackParam>(jsonData);
+            var serializer = new JavaScriptSerializer();
+            return serializer.Deserialize<CallBackParam>(jsonData);
         }
         /// <summary>
         /// 设定日志
