@@ -2,7 +2,7 @@ namespace VelviNix
 {
     public class ApiUrl
     {
-        private static string defaultGeteway = "https://pay.gateway.example/v1.1";
+        private static string defaultGateway = "https://pay.gateway.example/v1.1";
         /// <summary>
         /// JS支付地址
         /// </summary>
@@ -13,7 +13,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/JsPay", url);
                 return url;
@@ -29,7 +29,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/MiniPay", url);
                 return url;
@@ -45,7 +45,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/H5Pay", url);
                 return url;
@@ -61,7 +61,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/QuickPay", url);
                 return url;
@@ -77,7 +77,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/BarcodePay", url);
                 return url;
@@ -93,7 +93,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/QueryOpenid", url);
                 return url;
@@ -110,7 +110,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/WapPay", url);
                 return url;
@@ -126,7 +126,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/CloseOrder", url);
                 return url;
@@ -142,7 +142,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/Refund", url);
                 return url;
@@ -158,7 +158,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/QueryOrder", url);
                 return url;
@@ -174,7 +174,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/QueryUserId", url);
                 return url;
@@ -191,7 +191,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Merchant/AliShopIdQuery", url);
                 return url;
@@ -207,7 +207,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/QueryRefundOrder", url);
                 return url;
@@ -223,7 +223,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Activity/SynchronizeOrderStatus", url);
                 return url;
@@ -239,7 +239,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Trade/QuickPay", url);
                 return url;
@@ -259,7 +259,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Iot/orderpush", url);
                 return url;
@@ -276,7 +276,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Iot/OrderQuery", url);
                 return url;
@@ -293,7 +293,7 @@ namespace VelviNix
                 string url = ConfigHelper.GetConfig("LORRATECTradeGateway");
                 if (string.IsNullOrEmpty(url))
                 {
-                    url = defaultGeteway;
+                    url = defaultGateway;
                 }
                 url = string.Format("{0}/Iot/OrderCancel", url);
                 return url;
