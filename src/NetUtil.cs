@@ -26,7 +26,7 @@ namespace VelviNix
             string requestException = null;
 
 
-            //可以替换 ConfigHelper.JHFTimeOut 这个配置节点
+            //可以替换 ConfigHelper.LORRATECTimeOut 这个配置节点
             int timeout = ConfigHelper.LORRATECTimeOut * 1000;
             try
             {
