@@ -238,13 +238,13 @@ namespace VelviNix.Tool
             }
         }
 
-        private static byte[] FixShortageOfArray(byte[] needFixArray, int lenth)
+        private static byte[] FixShortageOfArray(byte[] needFixArray, int length)
         {
-            if (needFixArray.Length == lenth)
+            if (needFixArray.Length == length)
             {
                 return needFixArray;
             }
-            var newArray = new byte[lenth];
+            var newArray = new byte[length];
             Buffer.BlockCopy(needFixArray, 0, newArray, newArray.Length - needFixArray.Length, needFixArray.Length);
             return newArray;
         }
