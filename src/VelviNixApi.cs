@@ -249,7 +249,8 @@ namespace VelviNix
         /// <param name="notify_url">异步回调URL</param>
         /// <param name="body">商品描述</param>
         /// <returns></returns>
-        public QrCodePayOrderResult QuickPay(string out_trade_no, int installment_number, int amount, string notify_url, string body)        {
+        public QrCodePayOrderResult QuickPay(string out_trade_no, int installment_number, int amount, string notify_url, string body)
+        {
             var param = new QuickPayOrderParam()
             {
                 amount = amount,
@@ -258,7 +259,8 @@ namespace VelviNix
                 out_trade_no = out_trade_no,
                 body = body,
                 installment_number = installment_number
-            };            return _requester.Send<QrCodePayOrderResult>(ApiUrl.QuickPayGateway, _privateKey, _aesKey, param);
+            };
+            return _requester.Send<QrCodePayOrderResult>(ApiUrl.QuickPayGateway, _privateKey, _aesKey, param);
         }
         #endregion
 
