@@ -59,7 +59,7 @@ namespace VelviNix.Tool
 
             // --------- Set up stream to read the asn.1 encoded SubjectPublicKeyInfo blob ------
             byte[] seqOID = { 0x30, 0x0D, 0x06, 0x09, 0x2A, 0x86, 0x48, 0x86, 0xF7, 0x0D, 0x01, 0x01, 0x01, 0x05, 0x00 };
-            byte[] seq = new byte[15];
+            byte[] seq = new byte[seqOID.Length];
 
             var mem = new MemoryStream(data);
 
@@ -101,7 +101,7 @@ namespace VelviNix.Tool
                     return null;
                 }
 
-                seq = binr.ReadBytes(15);
+                seq = binr.ReadBytes(seqOID.Length);
                 //read the Sequence OID
                 if (!CompareBytearrays(seq, seqOID)) //make sure Sequence for OID is correct
                 {
